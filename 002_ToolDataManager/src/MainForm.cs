@@ -636,7 +636,7 @@ namespace ToolDataManager
                 {    // 接続失敗
                     DisplayMessage("Error: Cannot connect.", true);
                     LogFile.SysLogWrite("Cannot connect to " + dgvDeviceList.Rows[dgvDeviceIndex].Cells[0].Value + ".",
-                                            LogFile.LogType.Error);
+                                            LogFile.LogType.Err);
                     connectInProgress = false;
                     RefreshControl();
                 }
@@ -649,7 +649,7 @@ namespace ToolDataManager
 
                 DisplayMessage("Error: Cannot connect.", true);
                 LogFile.SysLogWrite("Cannot connect to " + dgvDeviceList.Rows[dgvDeviceIndex].Cells[0].Value + ".",
-                                        LogFile.LogType.Error);
+                                        LogFile.LogType.Err);
             }
         }
 
@@ -791,7 +791,7 @@ namespace ToolDataManager
             catch (Exception)
             {
                 DisplayMessage("Error:Cannot read:" + id, true);
-                LogFile.SysLogWrite("Cannot read:" + id, LogFile.LogType.Error);
+                LogFile.SysLogWrite("Cannot read:" + id, LogFile.LogType.Err);
                 DisconnectDevice();
             }
             StopProgressBar();
@@ -941,7 +941,7 @@ namespace ToolDataManager
             else
             {
                 DisplayMessage("Error:Cannot write", true);
-                LogFile.SysLogWrite("Cannot write.", LogFile.LogType.Error);
+                LogFile.SysLogWrite("Cannot write.", LogFile.LogType.Err);
             }
 
             sw.Stop();
@@ -971,7 +971,7 @@ namespace ToolDataManager
             catch (Exception)
             {
                 DisplayMessage("Error:Cannot write.", true);
-                LogFile.SysLogWrite("Cannot write.", LogFile.LogType.Error);
+                LogFile.SysLogWrite("Cannot write.", LogFile.LogType.Err);
                 DisconnectDevice();
                 return false;
             }

@@ -80,7 +80,7 @@ namespace ToolDataEnv
                     // Logging change event
                     ToolDataLibrary.LogFile.
                         SysLogWrite("Password changed.",
-                                    ToolDataLibrary.LogFile.LogType.info);
+                                    ToolDataLibrary.LogFile.LogType.Info);
                     // Closes whether or not the settings write succeeds, because its return value
                     // is ignored here.
                     Close();

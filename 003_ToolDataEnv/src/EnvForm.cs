@@ -212,7 +212,7 @@ namespace ToolDataEnv
                                 MessageBoxButtons.OK,
                                 MessageBoxIcon.Error);
                 ToolDataLibrary.LogFile.SysLogWrite("Cannot write setting.", 
-                                                    ToolDataLibrary.LogFile.LogType.warning);
+                                                    ToolDataLibrary.LogFile.LogType.Warning);
             }
             Close();
         }
