@@ -27,6 +27,9 @@ namespace ToolDataManager.Tests
             {
                 Assert.Equal(p.Name == "SysLogFileDir" ? Path.Combine(Ui.Dir, "Log") : p.Name + "-value", p.GetValue(EnvSettings.SystemDataToolData));
             }
+
+            EnvSettings.Initialize(Path.Combine(Ui.Dir, "missing.xml"));
+            Assert.False(EnvSettings.ToolDataManagingReadSetting());
         }
 
         [Fact]

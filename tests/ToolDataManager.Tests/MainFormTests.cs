@@ -46,8 +46,11 @@ namespace ToolDataManager.Tests
                 Ui.Click(form, "btnStartSearch");
                 Assert.True(Ui.Until(() => devices.Rows.Count == 2));
                 Assert.Equal("Disconnected", devices.Rows[0].Cells[2].Value);
+                File.Delete(Path.Combine(Ui.Bluetooth, "Tool-0002.txt"));
+                Assert.True(Ui.Until(() => devices.Rows.Count == 1));
                 Ui.Click(form, "btnStopSearch");
-            });
+                Assert.True(Ui.Get<Button>(form, "btnStartSearch").Enabled);
+            }, "SearchPeriod", "1");
             Ui.WithMainForm(form =>
             {
                 DataGridView devices = Ui.Get<DataGridView>(form, "dgvDeviceList");
@@ -103,6 +106,38 @@ namespace ToolDataManager.Tests
                 Ui.Connect(form, "Tool-0002");
                 Ui.Read(form);
                 Assert.Equal(99, Ui.Row(form, "αCoefficient").Cells[1].Value);
+            }, Fast);
+        }
+
+        [Fact]
+        public void UndecodableCellStopsReadAndDisconnects()
+        {
+            Ui.WithMainForm(form =>
+            {
+                string path = Path.Combine(Ui.Bluetooth, "Tool-0001.txt");
+                File.WriteAllText(path, File.ReadAllText(path).Replace("a9=0500", "a9=0600"));
+                Ui.Connect(form, "Tool-0001");
+                Ui.Click(form, "btnRead");
+                Assert.True(Ui.Until(() => Ui.Get<StatusStrip>(form, "statusStrip1").Items["lbStatus"].Text == "Not connected"));
+                Assert.Equal("Error:Cannot read:Buzzer timer", Ui.Get<StatusStrip>(form, "statusStrip1").Items["lbMessage"].Text);
+                Assert.False(Ui.Get<Button>(form, "btnRead").Enabled);
+            }, Fast);
+        }
+
+        [Fact]
+        public void FailedWriteCommitsNothing()
+        {
+            Ui.WithMainForm(form =>
+            {
+                Ui.Connect(form, "Tool-0001");
+                Ui.Read(form);
+                string before = Ui.ToolFile("Tool-0001");
+                Ui.Row(form, "Service History1").Cells[1].Value = "NEW1";
+                Ui.Row(form, "βCoefficient").Cells[1].Value = "abc";
+                Ui.Click(form, "btnWrite");
+                Assert.True(Ui.Until(() => Ui.Get<Button>(form, "btnWrite").Enabled));
+                Assert.Equal("Error:Cannot write", Ui.Get<StatusStrip>(form, "statusStrip1").Items["lbMessage"].Text);
+                Assert.Equal(before, Ui.ToolFile("Tool-0001"));
             }, Fast);
         }
 
@@ -198,6 +233,30 @@ namespace ToolDataManager.Tests
                 Assert.True(com.client.Connected);
             }, Fast);
             Assert.False(com.client.Connected);
+        }
+
+        [Fact]
+        public void ExitIsRefusedWhileConnectedAndYesReleasesPairings()
+        {
+            Ui.WithMainForm(form =>
+            {
+                form.testMode = false;
+                Ui.Connect(form, "Tool-0001");
+                Ui.Answer("Warning", "OK");
+                form.Close();
+                Assert.True(form.Visible);
+
+                Ui.Click(form, "btnDisconnect");
+                Ui.Answer("Confirm exit", "Cancel");
+                form.Close();
+                Assert.True(form.Visible);
+
+                Ui.Answer("Confirm exit", "Yes");
+                form.Close();
+                Assert.False(form.Visible);
+                Assert.Contains("Paired=false", Ui.ToolFile("Tool-0001"));
+                Assert.Contains("Paired=true", Ui.ToolFile("Tool-0002"));
+            }, Fast);
         }
     }
 }

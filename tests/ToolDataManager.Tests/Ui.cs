@@ -77,6 +77,7 @@ namespace ToolDataManager.Tests
             }
             finally
             {
+                form.testMode = true;
                 form.Close();
                 form.Dispose();
             }
@@ -116,23 +117,31 @@ namespace ToolDataManager.Tests
         }
 
         /// <summary>
-        /// Queues the action for the dialog of type T: it runs once that dialog is open, from the
-        /// dialog's own message loop.
+        /// Queues the action for the dialog of type T (with that title, when one is given): it runs
+        /// once that dialog is open, from the dialog's own message loop.
         /// </summary>
-        public static void WhenOpen<T>(Action<T> act) where T : Form
+        public static void WhenOpen<T>(Action<T> act, string title = null) where T : Form
         {
             (System.Threading.SynchronizationContext.Current ?? new WindowsFormsSynchronizationContext()).Post(_ =>
             {
-                T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (title == null || f.Text == title));
                 if (dialog == null)
                 {
-                    WhenOpen(act);
+                    WhenOpen(act, title);
                 }
                 else
                 {
                     act(dialog);
                 }
             }, null);
+        }
+
+        /// <summary>
+        /// Answers the message box with that title by its button.
+        /// </summary>
+        public static void Answer(string title, string button)
+        {
+            WhenOpen<Form>(f => f.Controls.OfType<Button>().First(b => b.Text == button).PerformClick(), title);
         }
 
         public static DataGridViewRow Row(MainForm form, string item)
