@@ -163,9 +163,10 @@ namespace InTheHand.Net
 
         private void Answer(string frame)
         {
-            if (frame.Length == 15 && frame[0] == ESC && frame[1] == 'r' && Cell(frame.Substring(2, 2)) != null)
+            string cell = (frame.Length == 15 && frame[0] == ESC && frame[1] == 'r') ? Cell(frame.Substring(2, 2)) : null;
+            if (cell != null)
             {
-                foreach (byte b in Encoding.ASCII.GetBytes(frame.Substring(0, 4) + Cell(frame.Substring(2, 2)) + "\r\n"))
+                foreach (byte b in Encoding.ASCII.GetBytes(frame.Substring(0, 4) + cell + "\r\n"))
                 {
                     answer.Enqueue(b);
                 }
@@ -179,9 +180,9 @@ namespace InTheHand.Net
             }
             if (frame == (char)ESC + "ee000000000000")
             {
-                foreach (KeyValuePair<string, string> cell in working)
+                foreach (KeyValuePair<string, string> stored in working)
                 {
-                    tool.Set(cell.Key, cell.Value);
+                    tool.Set(stored.Key, stored.Value);
                 }
                 tool.Save();
                 answer.Enqueue(ACK);

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using CommunicationLibrary;
-using ToolDataLibrary;
 using Xunit;
 
 namespace ToolDataManager.Tests
@@ -22,6 +21,9 @@ namespace ToolDataManager.Tests
         [Fact]
         public void StartLoadsShippedSettingsAndLogsStart()
         {
+            string log = Path.Combine("Log", DateTime.Now.ToString("yyyy"), DateTime.Now.ToString("MM"), "syslog_" + DateTime.Now.ToString("yyyyMMdd") + ".log");
+            Directory.CreateDirectory(Path.GetDirectoryName(log));
+            File.WriteAllText(log, "line before start\n");
             Ui.WithMainForm(form =>
             {
                 DataGridView data = Ui.Get<DataGridView>(form, "dgvData");
@@ -31,9 +33,7 @@ namespace ToolDataManager.Tests
                 Assert.Equal("Buzzer timer", items[17]);
                 Assert.IsType<DataGridViewComboBoxCell>(data.Rows[17].Cells[1]);
                 Assert.Equal("Not connected", Ui.Get<StatusStrip>(form, "statusStrip1").Items["lbStatus"].Text);
-                string log = Path.Combine(EnvSettings.SystemDataToolData.SysLogFileDir, DateTime.Now.ToString("yyyy"), DateTime.Now.ToString("MM"),
-                                          "syslog_" + DateTime.Now.ToString("yyyyMMdd") + ".log");
-                Assert.Contains("System start.", File.ReadAllText(log));
+                Assert.Matches(@"^\d{4}/\d\d/\d\d \d\d:\d\d:\d\d,[^,]*,\[Infomation\],System start\.\r?\n$", File.ReadAllText(log));
             });
         }
 
@@ -42,9 +42,7 @@ namespace ToolDataManager.Tests
         {
             Ui.WithMainForm(form =>
             {
-                DataGridView devices = Ui.Get<DataGridView>(form, "dgvDeviceList");
-                Ui.Click(form, "btnStartSearch");
-                Assert.True(Ui.Until(() => devices.Rows.Count == 2));
+                DataGridView devices = Ui.Search(form, 2);
                 Assert.Equal("Disconnected", devices.Rows[0].Cells[2].Value);
                 File.Delete(Path.Combine(Ui.Bluetooth, "Tool-0002.txt"));
                 Assert.True(Ui.Until(() => devices.Rows.Count == 1));
@@ -53,10 +51,9 @@ namespace ToolDataManager.Tests
             }, "SearchPeriod", "1");
             Ui.WithMainForm(form =>
             {
-                DataGridView devices = Ui.Get<DataGridView>(form, "dgvDeviceList");
                 Assert.False(Ui.Get<Button>(form, "btnStopSearch").Visible);
-                Ui.Click(form, "btnStartSearch");
-                Assert.True(Ui.Until(() => Ui.Get<Button>(form, "btnStartSearch").Enabled && devices.Rows.Count > 0));
+                DataGridView devices = Ui.Search(form, 1);
+                Assert.True(Ui.Get<Button>(form, "btnStartSearch").Enabled);
                 Assert.Equal(new[] { "Tool-0002" }, devices.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value));
                 Assert.Equal("001A7DDA7102", devices.Rows[0].Cells[1].Value);
             }, "SearchPeriod", "0", "SearchDeviceFilter", "0002$");
@@ -195,9 +192,7 @@ namespace ToolDataManager.Tests
         {
             Ui.WithMainForm(form =>
             {
-                DataGridView devices = Ui.Get<DataGridView>(form, "dgvDeviceList");
-                Ui.Click(form, "btnStartSearch");
-                Assert.True(Ui.Until(() => devices.Rows.Count == 2));
+                DataGridView devices = Ui.Search(form, 2);
                 File.Delete(Path.Combine(Ui.Bluetooth, "Tool-0001.txt"));
                 devices.CurrentCell = devices.Rows[0].Cells[0];
                 Ui.Click(form, "btnConnect");

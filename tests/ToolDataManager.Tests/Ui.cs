@@ -59,16 +59,19 @@ namespace ToolDataManager.Tests
         }
 
         /// <summary>
-        /// Opens a MainForm as Program does, on the given settings, in testMode; runs the case and
-        /// closes the form. DataUnit's row counter is set back to 0 first.
+        /// Opens a MainForm as Program does, on the given settings, in testMode and with initLog;
+        /// runs the case and closes the form. DataUnit's row counter and LogFile's file path are
+        /// set back first, as in a new process.
         /// </summary>
         public static void WithMainForm(Action<MainForm> test, params string[] settings)
         {
             Settings(settings);
             FreshTools();
             typeof(MainForm.DataUnit).GetField("indexCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+            typeof(LogFile).GetField("m_sysLogFilePath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             MainForm form = new MainForm();
             form.testMode = true;
+            form.initLog = true;
             try
             {
                 form.Show();
@@ -150,13 +153,22 @@ namespace ToolDataManager.Tests
         }
 
         /// <summary>
+        /// Searches through the form's button until the device list shows that many tools.
+        /// </summary>
+        public static DataGridView Search(MainForm form, int tools)
+        {
+            DataGridView devices = Get<DataGridView>(form, "dgvDeviceList");
+            Click(form, "btnStartSearch");
+            Assert.True(Until(() => Get<Button>(form, "btnConnect").Enabled && devices.Rows.Count == tools));
+            return devices;
+        }
+
+        /// <summary>
         /// Searches, selects the named tool and connects to it through the form's buttons.
         /// </summary>
         public static void Connect(MainForm form, string tool)
         {
-            DataGridView devices = Get<DataGridView>(form, "dgvDeviceList");
-            Click(form, "btnStartSearch");
-            Assert.True(Until(() => Get<Button>(form, "btnConnect").Enabled && devices.Rows.Count > 0));
+            DataGridView devices = Search(form, 2);
             devices.CurrentCell = devices.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells[0].Value == tool).Cells[0];
             Click(form, "btnConnect");
         }
