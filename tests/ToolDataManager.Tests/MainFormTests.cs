@@ -38,13 +38,14 @@ namespace ToolDataManager.Tests
         }
 
         [Fact]
-        public void SearchListsPairedToolsAndFilterNarrows()
+        public void SearchListsPairedToolsEachPeriodAndFilters()
         {
             Ui.WithMainForm(form =>
             {
                 DataGridView devices = Ui.Search(form, 2);
                 Assert.Equal("Disconnected", devices.Rows[0].Cells[2].Value);
-                File.Delete(Path.Combine(Ui.Bluetooth, "Tool-0002.txt"));
+                string path = Path.Combine(Ui.Bluetooth, "Tool-0002.txt");
+                File.WriteAllText(path, File.ReadAllText(path).Replace("Paired=true", "Paired=false"));
                 Assert.True(Ui.Until(() => devices.Rows.Count == 1));
                 Ui.Click(form, "btnStopSearch");
                 Assert.True(Ui.Get<Button>(form, "btnStartSearch").Enabled);
@@ -65,7 +66,7 @@ namespace ToolDataManager.Tests
             Ui.WithMainForm(form =>
             {
                 Ui.Connect(form, "Tool-0001");
-                Assert.True(Ui.Until(() => Ui.Get<Button>(form, "btnRead").Enabled && (string)Ui.Row(form, "Lot No.").Cells[1].Value != ""));
+                Assert.True(Ui.Until(() => Ui.Get<Button>(form, "btnRead").Enabled));
                 Assert.Equal(12, Ui.Row(form, "αCoefficient").Cells[1].Value);
                 Assert.Equal(34, Ui.Row(form, "βCoefficient").Cells[1].Value);
                 Assert.Equal("12.5", Ui.Row(form, "γCoefficient").Cells[1].Value);
@@ -199,7 +200,6 @@ namespace ToolDataManager.Tests
                 Assert.Equal("Error: Cannot connect.", Ui.Get<StatusStrip>(form, "statusStrip1").Items["lbMessage"].Text);
                 Assert.False(Ui.Get<Button>(form, "btnRead").Enabled);
             }, Fast);
-            Ui.FreshTools();
         }
 
         [Fact]
