@@ -32,7 +32,7 @@ namespace ToolDataManager.Tests
                 Assert.Equal(new[] { "Serial No.", "Model No.", "Counter", "Lot No." }, items.Take(4));
                 Assert.Equal("Buzzer timer", items[17]);
                 Assert.IsType<DataGridViewComboBoxCell>(data.Rows[17].Cells[1]);
-                Assert.Equal("Not connected", Ui.Get<StatusStrip>(form, "statusStrip1").Items["lbStatus"].Text);
+                Assert.Equal("Not connected", Ui.Get<ToolStripStatusLabel>(form, "lbStatus").Text);
                 Assert.Matches(@"^\d{4}/\d\d/\d\d \d\d:\d\d:\d\d,[^,]*,\[Infomation\],System start\.\r?\n$", File.ReadAllText(log));
             });
         }
@@ -116,8 +116,8 @@ namespace ToolDataManager.Tests
                 File.WriteAllText(path, File.ReadAllText(path).Replace("a9=0500", "a9=0600"));
                 Ui.Connect(form, "Tool-0001");
                 Ui.Click(form, "btnRead");
-                Assert.True(Ui.Until(() => Ui.Get<StatusStrip>(form, "statusStrip1").Items["lbStatus"].Text == "Not connected"));
-                Assert.Equal("Error:Cannot read:Buzzer timer", Ui.Get<StatusStrip>(form, "statusStrip1").Items["lbMessage"].Text);
+                Assert.True(Ui.Until(() => Ui.Get<ToolStripStatusLabel>(form, "lbStatus").Text == "Not connected"));
+                Assert.Equal("Error:Cannot read:Buzzer timer", Ui.Get<ToolStripStatusLabel>(form, "lbMessage").Text);
                 Assert.False(Ui.Get<Button>(form, "btnRead").Enabled);
             }, Fast);
         }
@@ -134,7 +134,7 @@ namespace ToolDataManager.Tests
                 Ui.Row(form, "βCoefficient").Cells[1].Value = "abc";
                 Ui.Click(form, "btnWrite");
                 Assert.True(Ui.Until(() => Ui.Get<Button>(form, "btnWrite").Enabled));
-                Assert.Equal("Error:Cannot write", Ui.Get<StatusStrip>(form, "statusStrip1").Items["lbMessage"].Text);
+                Assert.Equal("Error:Cannot write", Ui.Get<ToolStripStatusLabel>(form, "lbMessage").Text);
                 Assert.Equal(before, Ui.ToolFile("Tool-0001"));
             }, Fast);
         }
@@ -197,7 +197,7 @@ namespace ToolDataManager.Tests
                 File.Delete(Path.Combine(Ui.Bluetooth, "Tool-0001.txt"));
                 devices.CurrentCell = devices.Rows[0].Cells[0];
                 Ui.Click(form, "btnConnect");
-                Assert.Equal("Error: Cannot connect.", Ui.Get<StatusStrip>(form, "statusStrip1").Items["lbMessage"].Text);
+                Assert.Equal("Error: Cannot connect.", Ui.Get<ToolStripStatusLabel>(form, "lbMessage").Text);
                 Assert.False(Ui.Get<Button>(form, "btnRead").Enabled);
             }, Fast);
         }
