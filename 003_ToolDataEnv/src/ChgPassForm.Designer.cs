@@ -3,7 +3,7 @@ namespace ToolDataEnv
     public partial class ChgPassForm
     {
         System.ComponentModel.IContainer components = null;
-        internal const string defaultPassword = "C4MFwnxrAMs=";
+        private const string defaultPassword = "C4MFwnxrAMs=";
         private System.Windows.Forms.Label lbPasswordOld;
         private System.Windows.Forms.Label laPasswordNew;
         private System.Windows.Forms.TextBox tbPasswordOld;

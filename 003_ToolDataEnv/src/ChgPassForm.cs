@@ -55,15 +55,7 @@ namespace ToolDataEnv
 
             lbPasswordMessage.Text = "";
             string tmpOld = ToolDataLibrary.Crypt.Encrypt(tbPasswordOld.Text);
-            // Stored passwords are compared in encrypted form. Null or empty storage falls back to
-            // the built-in default value in the same encrypted form.
-            string pass = ToolDataLibrary.EnvSettings.SystemDataToolData.Password == null ? "" :
-                          ToolDataLibrary.EnvSettings.SystemDataToolData.Password;
-            if(pass == "")
-            {
-                pass = defaultPassword;
-            }
-            if (pass == tmpOld)
+            if (StoredPassword() == tmpOld)
             {
                 // The comparison is made on the plain text the user typed.
                 if (tbPasswordOld.Text == tbPasswordNew.Text)
@@ -90,6 +82,25 @@ namespace ToolDataEnv
             {
                 lbPasswordMessage.Text = "Old password not match.";
             }
+        }
+
+        //---------------------------------------------------------------
+        // Stored password
+        // Function:Stored passwords are compared in encrypted form. Null or
+        //          empty storage falls back to the built-in default value in
+        //          the same encrypted form. PassForm uses it too.
+        //
+        //   return :string
+        //---------------------------------------------------------------
+        internal static string StoredPassword()
+        {
+            string pass = ToolDataLibrary.EnvSettings.SystemDataToolData.Password == null ? "" :
+                          ToolDataLibrary.EnvSettings.SystemDataToolData.Password;
+            if(pass == "")
+            {
+                pass = defaultPassword;
+            }
+            return pass;
         }
 
         //---------------------------------------------------------------

@@ -43,15 +43,8 @@ namespace ToolDataEnv
         {
             lbPasswordMessage.Text = "";
             string tmpPass = ToolDataLibrary.Crypt.Encrypt(tbPassword.Text);
-            // Compared in encrypted form, with the same default as ChgPassForm when nothing is
-            // stored.
-            string pass = ToolDataLibrary.EnvSettings.SystemDataToolData.Password == null ? "" :
-                          ToolDataLibrary.EnvSettings.SystemDataToolData.Password;
-            if (pass == "")
-            {
-                pass = ChgPassForm.defaultPassword;
-            }
-            if (pass == tmpPass)
+            // Compared in encrypted form, with the same default as ChgPassForm.
+            if (ChgPassForm.StoredPassword() == tmpPass)
             {
                 DialogResult = DialogResult.OK;
                 Close();
