@@ -81,8 +81,9 @@ namespace CommunicationLibrary
             catch (Exception e)
             {
                 // Any connect failure, such as the device being out of range or the service being
-                // absent, returns false; peerStream then keeps whatever stream an earlier
-                // connection set.
+                // absent, returns false; the stream of an earlier connection, closed above, is
+                // dropped with it.
+                peerStream = null;
                 return false;
             }
         }

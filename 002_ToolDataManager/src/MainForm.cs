@@ -551,15 +551,17 @@ namespace ToolDataManager
         /// <summary>
         /// Sends the commit frame: ESC, "ee" and twelve zeros, then CR LF. WriteDataAll calls it
         /// only after every item was written, so a failed run never commits a partial set.
+        /// Returns whether the tool acknowledged it.
         /// </summary>
-        public void WriteEEPROM()
+        public bool WriteEEPROM()
         {
             String str = String.Format("{0}ee000000000000\r\n", Convert.ToChar(027).ToString());
             Byte[] data = System.Text.Encoding.ASCII.GetBytes(str);
 
             com.peerStream.Write(data, 0, data.Length);
-            ReadACK();
+            bool ack = ReadACK();
             Thread.Sleep(writeDelay);
+            return ack;
         }
 
         /// <summary>
@@ -645,11 +647,17 @@ namespace ToolDataManager
             {
                 // CommandSetに作成していたインスタンスが何らかの理由で不正になっている
                 // とりあえず作り直してみます。
+                if (com.client != null)
+                {
+                    com.client.Close();
+                }
                 com = new Communication();
 
                 DisplayMessage("Error: Cannot connect.", true);
                 LogFile.SysLogWrite("Cannot connect to " + dgvDeviceList.Rows[dgvDeviceIndex].Cells[0].Value + ".",
                                         LogFile.LogType.Err);
+                connectInProgress = false;
+                RefreshControl();
             }
         }
 
@@ -840,7 +848,14 @@ namespace ToolDataManager
             // The pause before the read gives the tool time to answer. readDelay comes from
             // settings, or 200 ms when they don't parse.
             Thread.Sleep(readDelay);
-            await com.peerStream.ReadAsync(dataByte, 0, dataByte.Length);
+            // The reply may come in pieces: reads go on until all 17 bytes or the end of the stream.
+            int count = 0;
+            int n;
+            while (count < dataByte.Length &&
+                   (n = await com.peerStream.ReadAsync(dataByte, count, dataByte.Length - count)) > 0)
+            {
+                count += n;
+            }
 
             // Callers take the value from text element 4 onward, after the four header characters
             // echoed at the front of the reply.
@@ -933,9 +948,8 @@ namespace ToolDataManager
                 }
             } // End of foreach
 
-            if (result == true)
+            if (result == true && WriteEEPROM())
             {
-                WriteEEPROM();
                 LogFile.SysLogWrite("Data write.", LogFile.LogType.Info);
             }
             else
@@ -950,7 +964,7 @@ namespace ToolDataManager
 
         /// <summary>
         /// Wraps the frame writer. Any exception is shown, logged and ends the connection, then
-        /// false comes back so WriteDataAll stops its loop.
+        /// false comes back so WriteDataAll stops its loop; a frame the tool refuses gives false too.
         /// </summary>
         private async Task<bool> WriteCommand(string id, string data, string fill, bool asyncEnable)
         {
@@ -962,11 +976,12 @@ namespace ToolDataManager
              */
             Stopwatch sw = new Stopwatch();
             sw.Start();
+            bool ack;
             try
             {
                 // The identifier is two characters. The second must be a single digit, for example
                 // "a2" gives 'a' and 2.
-                await WriteCommand(id[0], int.Parse(id[1].ToString()), data, fill, asyncEnable);
+                ack = await WriteCommand(id[0], int.Parse(id[1].ToString()), data, fill, asyncEnable);
             }
             catch (Exception)
             {
@@ -977,16 +992,16 @@ namespace ToolDataManager
             }
             sw.Stop();
 
-            return true;
+            return ack;
         }
 
         /// <summary>
         /// Frame layout: ESC, 'w', the two identifier characters, exactly 11 payload characters,
         /// then CR LF. The payload is data padded with fill and cut to 11. Example: "09170434" plus
         /// eleven spaces gives "09170434   ", and "0123" plus zeros gives "01230000000". If
-        /// data+fill is shorter than 11, Substring throws.
+        /// data+fill is shorter than 11, Substring throws. Returns whether the tool acknowledged it.
         /// </summary>
-        async private Task WriteCommand(char id0, int id1, string data, string fill, bool asyncEnable)
+        async private Task<bool> WriteCommand(char id0, int id1, string data, string fill, bool asyncEnable)
         {
             /*
             * Example:
@@ -1014,8 +1029,9 @@ namespace ToolDataManager
             }
             // Waits for the single reply byte before the write delay, so the next frame is not
             // sent while the tool is still answering.
-            ReadACK();
+            bool ack = ReadACK();
             Thread.Sleep(writeDelay);
+            return ack;
         }
 
         /// <summary>
@@ -1470,8 +1486,8 @@ namespace ToolDataManager
                     }
 
                     // MAXLEN is replaced by the field width. For width 10 the pattern accepts 1 to
-                    // 10 word characters, '_' or '-'.
-                    regexStr = @"^\s*(?<valid>[\w_-]{1,MAXLEN})\s*$";
+                    // 10 ASCII letters, digits, '_' or '-', the characters a frame can carry.
+                    regexStr = @"^\s*(?<valid>[a-zA-Z0-9_-]{1,MAXLEN})\s*$";
                     regexStr = regexStr.Replace("MAXLEN", dataUnit.Digit.ToString());
 
                     result = InputValidation(regexStr, value, ref fixedValue);
@@ -1487,7 +1503,7 @@ namespace ToolDataManager
                         return;
                     }
 
-                    regexStr = @"^\s*(?<valid>[\w_-]{1,MAXLEN})\s*$";
+                    regexStr = @"^\s*(?<valid>[a-zA-Z0-9_-]{1,MAXLEN})\s*$";
                     regexStr = regexStr.Replace("MAXLEN", dataUnit.Digit.ToString());
 
                     result = InputValidation(regexStr, value, ref fixedValue);
@@ -1517,7 +1533,7 @@ namespace ToolDataManager
                         return;
                     }
 
-                    regexStr = @"^\s*(?<valid>[a-zA-Z\d]{1,MAXLEN})\s*$";
+                    regexStr = @"^\s*(?<valid>[a-zA-Z0-9]{1,MAXLEN})\s*$";
                     regexStr = regexStr.Replace("MAXLEN", dataUnit.Digit.ToString());
 
                     result = InputValidation(regexStr, value, ref fixedValue);
@@ -1539,7 +1555,7 @@ namespace ToolDataManager
                     int nameIdx = dataList.First(x => x.Item == BROKEN_HISTORY_1).Index;
                     dataUnit = dataList[nameIdx];
 
-                    regexStr = @"^\s*(?<valid>[a-zA-Z\d]{1,MAXLEN})\s*$";
+                    regexStr = @"^\s*(?<valid>[a-zA-Z0-9]{1,MAXLEN})\s*$";
                     regexStr = regexStr.Replace("MAXLEN", dataUnit.Digit.ToString());
 
                     result = InputValidation(regexStr, value, ref fixedValue);
@@ -1561,7 +1577,7 @@ namespace ToolDataManager
                 {
                     // One or two integer digits and exactly one decimal, such as "5.0" or "12.5".
                     // This matches the four-character gamma encoding.
-                    string regex = @"^\s*(?<valid>\d{1,2}\.\d{1})\s*$";
+                    string regex = @"^\s*(?<valid>[0-9]{1,2}\.[0-9]{1})\s*$";
                     result = InputValidation(regex, value, ref fixedValue);
                 }
 
@@ -1708,9 +1724,9 @@ namespace ToolDataManager
         /* --- 画面を閉じる際に行われるペアリング解除 ---*/
         private void ReleaseDeviceAll()
         {
-            // Returns without releasing anything when the device grid is empty, even if pairings
+            // Returns without releasing anything when the device grid is empty and no pairings
             // were recorded.
-            if (dgvDeviceList.Rows.Count == 0)
+            if (dgvDeviceList.Rows.Count == 0 && usedMacDeviceList.Count == 0)
             {
                 return;
             }

@@ -66,15 +66,20 @@ namespace ToolDataEnv
                 {
                     ToolDataLibrary.EnvSettings.SystemDataToolData.Password =
                     ToolDataLibrary.Crypt.Encrypt(tbPasswordNew.Text);
-                    // Write new setting
-                    ToolDataLibrary.EnvSettings.
-                    ToolDataManagingWriteSetting();
-                    // Logging change event
-                    ToolDataLibrary.LogFile.
-                        SysLogWrite("Password changed.",
-                                    ToolDataLibrary.LogFile.LogType.Info);
-                    // Closes whether or not the settings write succeeds, because its return value
-                    // is ignored here.
+                    // Write new setting; a failed write is shown as in EnvForm, and the new
+                    // password then holds until exit only.
+                    if (ToolDataLibrary.EnvSettings.
+                        ToolDataManagingWriteSetting())
+                    {
+                        // Logging change event
+                        ToolDataLibrary.LogFile.
+                            SysLogWrite("Password changed.",
+                                        ToolDataLibrary.LogFile.LogType.Info);
+                    }
+                    else
+                    {
+                        MessageBox.Show("Cannot write setting.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    }
                     Close();
                 }
             }

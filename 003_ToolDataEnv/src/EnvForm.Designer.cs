@@ -120,6 +120,7 @@ namespace ToolDataEnv
             // 
             // btnEnvCancel
             // 
+            this.btnEnvCancel.CausesValidation = false;
             this.btnEnvCancel.Font = new System.Drawing.Font("MS UI Gothic", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(128)));
             this.btnEnvCancel.Location = new System.Drawing.Point(253, 153);
             this.btnEnvCancel.Name = "btnEnvCancel";
@@ -197,6 +198,7 @@ namespace ToolDataEnv
             this.MinimizeBox = false;
             this.Name = "EnvForm";
             this.Text = "Preference";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.EnvForm_FormClosing);
             this.Load += new System.EventHandler(this.EnvForm_Load);
             ((System.ComponentModel.ISupportInitialize)(this.nudSearchPeriod)).EndInit();
             this.gbSearchMethod.ResumeLayout(false);

@@ -167,6 +167,7 @@ namespace ToolDataEnv
                 System.Diagnostics.Debug.WriteLine(fbd.SelectedPath);
                 tbLogPath.Text = fbd.SelectedPath;
             }
+            fbd.Dispose();
         }
         
        
@@ -234,6 +235,22 @@ namespace ToolDataEnv
 
 
         //---------------------------------------------------------------
+        // Close this window
+        // Function  :Close even while the Log file path is invalid;
+        //            only OK is held back by the path check.
+        //
+        //   sender  :obj
+        //   e       :FormClosingEventArgs
+        //
+        //   return :void
+        //---------------------------------------------------------------
+        private void EnvForm_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            e.Cancel = false;
+        }
+
+
+        //---------------------------------------------------------------
         // Check Log file path
         // Function  :Check the path is valid or not.
         //
@@ -258,7 +275,7 @@ namespace ToolDataEnv
                 errorProvider1.SetError(tbLogPath, "Invalid path name.");
                 tbLogPath.BackColor = System.Drawing.Color.Red;
                 // Cancelling keeps focus in the box until the path parses, and the OK button
-                // cannot take focus while this is set.
+                // cannot take focus while this is set. Cancel and closing still work.
                 e.Cancel = true;
             }
         }

@@ -120,8 +120,8 @@ namespace InTheHand.Net
     /// <summary>
     /// The tool's end of a serial-port connection. Each frame written ends with CR LF; the answer
     /// is queued for Read: a read request gets its four header characters, the cell's 11
-    /// characters and CR LF; a write goes to working memory and the commit saves it to the file,
-    /// each answered with ACK; any other frame gets NAK.
+    /// characters and CR LF; a write to a cell the tool has goes to working memory and the commit
+    /// saves it to the file, each answered with ACK; any other frame gets NAK.
     /// </summary>
     internal sealed class ToolStream : Stream
     {
@@ -172,7 +172,7 @@ namespace InTheHand.Net
                 }
                 return;
             }
-            if (frame.Length == 15 && frame[0] == ESC && frame[1] == 'w')
+            if (frame.Length == 15 && frame[0] == ESC && frame[1] == 'w' && tool.Get(frame.Substring(2, 2)) != null)
             {
                 working[frame.Substring(2, 2)] = frame.Substring(4, 11);
                 answer.Enqueue(ACK);

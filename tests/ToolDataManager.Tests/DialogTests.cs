@@ -127,6 +127,25 @@ namespace ToolDataManager.Tests
                 Assert.Equal("45", StoredSetting("SearchPeriod"));
                 Assert.Equal("Log2", StoredSetting("SysLogFileDir"));
                 Assert.True(Ui.Get<Button>(form, "btnStopSearch").Visible);
+
+                bool cancelFocused = false;
+                bool closed = false;
+                Ui.WhenOpen<EnvForm>(f =>
+                {
+                    TextBox path = Ui.Get<TextBox>(f, "tbLogPath");
+                    path.Focus();
+                    path.Text = "";
+                    cancelFocused = Ui.Get<Button>(f, "btnEnvCancel").Focus();
+                    Ui.Click(f, "btnEnvCancel");
+                    closed = !f.Visible;
+                    if (!closed)
+                    {
+                        f.DialogResult = DialogResult.Abort;
+                    }
+                });
+                preference.PerformClick();
+                Assert.True(cancelFocused && closed);
+                Assert.Equal("Log2", StoredSetting("SysLogFileDir"));
             });
         }
 

@@ -129,14 +129,33 @@ namespace ToolDataManager.Tests
             {
                 Ui.Connect(form, "Tool-0001");
                 Ui.Read(form);
-                string before = Ui.ToolFile("Tool-0001");
                 Ui.Row(form, "Service History1").Cells[1].Value = "NEW1";
                 Ui.Row(form, "βCoefficient").Cells[1].Value = "abc";
-                Ui.Click(form, "btnWrite");
-                Assert.True(Ui.Until(() => Ui.Get<Button>(form, "btnWrite").Enabled));
-                Assert.Equal("Error:Cannot write", Ui.Get<ToolStripStatusLabel>(form, "lbMessage").Text);
-                Assert.Equal(before, Ui.ToolFile("Tool-0001"));
+                WriteFails(form, "Tool-0001");
+
+                Ui.Click(form, "btnDisconnect");
+                string path = Path.Combine(Ui.Bluetooth, "Tool-0002.txt");
+                File.WriteAllLines(path, File.ReadAllLines(path).Where(l => !l.StartsWith("r9=")));
+                Ui.Connect(form, "Tool-0002");
+                foreach (string item in new[] { "Counter", "αCoefficient", "βCoefficient" })
+                {
+                    Ui.Row(form, item).Cells[1].Value = "7";
+                }
+                Ui.Row(form, "γCoefficient").Cells[1].Value = "7.5";
+                WriteFails(form, "Tool-0002");
             }, Fast);
+        }
+
+        /// <summary>
+        /// Writes through the form's button and expects the error, with the tool's file unchanged.
+        /// </summary>
+        private static void WriteFails(MainForm form, string tool)
+        {
+            string before = Ui.ToolFile(tool);
+            Ui.Click(form, "btnWrite");
+            Assert.True(Ui.Until(() => Ui.Get<Button>(form, "btnWrite").Enabled));
+            Assert.Equal("Error:Cannot write", Ui.Get<ToolStripStatusLabel>(form, "lbMessage").Text);
+            Assert.Equal(before, Ui.ToolFile(tool));
         }
 
         [Fact]
