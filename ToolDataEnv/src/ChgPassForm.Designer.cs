@@ -5,7 +5,7 @@ namespace ToolDataEnv
         System.ComponentModel.IContainer components = null;
         private const string defaultPassword = "C4MFwnxrAMs=";
         private System.Windows.Forms.Label lbPasswordOld;
-        private System.Windows.Forms.Label laPasswordNew;
+        private System.Windows.Forms.Label lbPasswordNew;
         private System.Windows.Forms.TextBox tbPasswordOld;
         private System.Windows.Forms.Label lbPasswordOldHelp;
         private System.Windows.Forms.Label lbPasswordNewHelp;
@@ -30,7 +30,7 @@ namespace ToolDataEnv
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ChgPassForm));
             this.lbPasswordOld = new System.Windows.Forms.Label();
-            this.laPasswordNew = new System.Windows.Forms.Label();
+            this.lbPasswordNew = new System.Windows.Forms.Label();
             this.tbPasswordOld = new System.Windows.Forms.TextBox();
             this.lbPasswordOldHelp = new System.Windows.Forms.Label();
             this.lbPasswordNewHelp = new System.Windows.Forms.Label();
@@ -50,15 +50,15 @@ namespace ToolDataEnv
             this.lbPasswordOld.Text = "Password (old)";
             this.lbPasswordOld.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             // 
-            // laPasswordNew
+            // lbPasswordNew
             // 
-            this.laPasswordNew.AutoSize = true;
-            this.laPasswordNew.Location = new System.Drawing.Point(36, 62);
-            this.laPasswordNew.Name = "laPasswordNew";
-            this.laPasswordNew.Size = new System.Drawing.Size(86, 12);
-            this.laPasswordNew.TabIndex = 1;
-            this.laPasswordNew.Text = "Password (new)";
-            this.laPasswordNew.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+            this.lbPasswordNew.AutoSize = true;
+            this.lbPasswordNew.Location = new System.Drawing.Point(36, 62);
+            this.lbPasswordNew.Name = "lbPasswordNew";
+            this.lbPasswordNew.Size = new System.Drawing.Size(86, 12);
+            this.lbPasswordNew.TabIndex = 1;
+            this.lbPasswordNew.Text = "Password (new)";
+            this.lbPasswordNew.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             // 
             // tbPasswordOld
             // 
@@ -145,7 +145,7 @@ namespace ToolDataEnv
             this.Controls.Add(this.tbPasswordNew);
             this.Controls.Add(this.lbPasswordOldHelp);
             this.Controls.Add(this.tbPasswordOld);
-            this.Controls.Add(this.laPasswordNew);
+            this.Controls.Add(this.lbPasswordNew);
             this.Controls.Add(this.lbPasswordOld);
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.MaximizeBox = false;

@@ -12,7 +12,7 @@ namespace ToolDataEnv
         private System.Windows.Forms.Button btnEnvCancel;
         private System.Windows.Forms.GroupBox gbSearchMethod;
         private System.Windows.Forms.RadioButton rbtnSearchAuto;
-        private System.Windows.Forms.RadioButton rbtnSearchManul;
+        private System.Windows.Forms.RadioButton rbtnSearchManual;
         private System.Windows.Forms.Label lbDeviceSearch;
         private System.Windows.Forms.ErrorProvider errorProvider1;
         public static int searchPeriod { get; set; }
@@ -39,7 +39,7 @@ namespace ToolDataEnv
             this.btnEnvCancel = new System.Windows.Forms.Button();
             this.gbSearchMethod = new System.Windows.Forms.GroupBox();
             this.rbtnSearchAuto = new System.Windows.Forms.RadioButton();
-            this.rbtnSearchManul = new System.Windows.Forms.RadioButton();
+            this.rbtnSearchManual = new System.Windows.Forms.RadioButton();
             this.lbDeviceSearch = new System.Windows.Forms.Label();
             this.errorProvider1 = new System.Windows.Forms.ErrorProvider(this.components);
             ((System.ComponentModel.ISupportInitialize)(this.nudSearchPeriod)).BeginInit();
@@ -133,7 +133,7 @@ namespace ToolDataEnv
             // gbSearchMethod
             // 
             this.gbSearchMethod.Controls.Add(this.rbtnSearchAuto);
-            this.gbSearchMethod.Controls.Add(this.rbtnSearchManul);
+            this.gbSearchMethod.Controls.Add(this.rbtnSearchManual);
             this.gbSearchMethod.Location = new System.Drawing.Point(113, 12);
             this.gbSearchMethod.Name = "gbSearchMethod";
             this.gbSearchMethod.Size = new System.Drawing.Size(105, 75);
@@ -154,16 +154,16 @@ namespace ToolDataEnv
             this.rbtnSearchAuto.UseVisualStyleBackColor = true;
             this.rbtnSearchAuto.CheckedChanged += new System.EventHandler(this.rbtnSearchAuto_CheckedChanged);
             // 
-            // rbtnSearchManul
+            // rbtnSearchManual
             // 
-            this.rbtnSearchManul.AutoSize = true;
-            this.rbtnSearchManul.Location = new System.Drawing.Point(14, 44);
-            this.rbtnSearchManul.Name = "rbtnSearchManul";
-            this.rbtnSearchManul.Size = new System.Drawing.Size(59, 16);
-            this.rbtnSearchManul.TabIndex = 0;
-            this.rbtnSearchManul.Text = "Manual";
-            this.rbtnSearchManul.UseVisualStyleBackColor = true;
-            this.rbtnSearchManul.CheckedChanged += new System.EventHandler(this.rbtnSearchManul_CheckedChanged);
+            this.rbtnSearchManual.AutoSize = true;
+            this.rbtnSearchManual.Location = new System.Drawing.Point(14, 44);
+            this.rbtnSearchManual.Name = "rbtnSearchManual";
+            this.rbtnSearchManual.Size = new System.Drawing.Size(59, 16);
+            this.rbtnSearchManual.TabIndex = 0;
+            this.rbtnSearchManual.Text = "Manual";
+            this.rbtnSearchManual.UseVisualStyleBackColor = true;
+            this.rbtnSearchManual.CheckedChanged += new System.EventHandler(this.rbtnSearchManual_CheckedChanged);
             // 
             // lbDeviceSearch
             // 

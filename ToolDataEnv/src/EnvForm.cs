@@ -90,7 +90,7 @@ namespace ToolDataEnv
                 // therefore parks the spinner at its minimum.
                 if(EnvForm.searchPeriod == 0)
                 {
-                    rbtnSearchManul.Checked = true;
+                    rbtnSearchManual.Checked = true;
                     nudSearchPeriod.Value = nudSearchPeriod.Minimum;
                 }
                 else
@@ -117,7 +117,7 @@ namespace ToolDataEnv
         //
         //   return :void
         //---------------------------------------------------------------
-        private void rbtnSearchManul_CheckedChanged(object sender, EventArgs e)
+        private void rbtnSearchManual_CheckedChanged(object sender, EventArgs e)
         {
             // Both radio handlers fire on every switch, one for the button losing its check and
             // one for the button gaining it. Each sets a fixed state, so the handler that runs

@@ -1194,7 +1194,7 @@ namespace ToolDataManager
         public void DisplayMessage(string message, bool timerErase)
         {
             lbMessage.Text = message;
-            timerMesssageHold.Enabled = timerErase;
+            timerMessageHold.Enabled = timerErase;
         }
 
         public void SetConnectStatus(bool connected)
@@ -1328,7 +1328,7 @@ namespace ToolDataManager
             }
         }
 
-        private void tmVertion_Click(object sender, EventArgs e)
+        private void tmVersion_Click(object sender, EventArgs e)
         {
             AboutForm aboutForm = new AboutForm();
             aboutForm.ShowDialog();
@@ -1354,9 +1354,9 @@ namespace ToolDataManager
             DisconnectDevice();
         }
 
-        private void timerMesssageHold_Tick(object sender, EventArgs e)
+        private void timerMessageHold_Tick(object sender, EventArgs e)
         {
-            timerMesssageHold.Enabled = false;
+            timerMessageHold.Enabled = false;
             lbMessage.Text = "";
         }
 
@@ -1790,7 +1790,7 @@ namespace ToolDataManager
         private System.Windows.Forms.ToolStripButton tsBtnConnect;
         private System.Windows.Forms.ToolStripButton tsBtnDisconnect;
         private System.Windows.Forms.ToolStripMenuItem aboutThisSoftwareToolStripMenuItem;
-        private System.Windows.Forms.Timer timerMesssageHold;
+        private System.Windows.Forms.Timer timerMessageHold;
         private System.Windows.Forms.Timer timerSearchPeriod;
         private System.Windows.Forms.ToolStripButton tsBtnStartSearch;
         private System.Windows.Forms.ToolStripMenuItem tmItemExit;
@@ -1868,7 +1868,7 @@ namespace ToolDataManager
             this.Item = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.Value = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.Description = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            this.timerMesssageHold = new System.Windows.Forms.Timer(this.components);
+            this.timerMessageHold = new System.Windows.Forms.Timer(this.components);
             this.timerSearchPeriod = new System.Windows.Forms.Timer(this.components);
             this.menuStrip1.SuspendLayout();
             this.toolStrip1.SuspendLayout();
@@ -1998,7 +1998,7 @@ namespace ToolDataManager
             this.aboutThisSoftwareToolStripMenuItem.Size = new System.Drawing.Size(184, 22);
             this.aboutThisSoftwareToolStripMenuItem.Text = "Version infomation";
             this.aboutThisSoftwareToolStripMenuItem.ToolTipText = "version";
-            this.aboutThisSoftwareToolStripMenuItem.Click += new System.EventHandler(this.tmVertion_Click);
+            this.aboutThisSoftwareToolStripMenuItem.Click += new System.EventHandler(this.tmVersion_Click);
             // 
             // toolStrip1
             // 
@@ -2310,10 +2310,10 @@ namespace ToolDataManager
             this.Description.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.NotSortable;
             this.Description.Width = 150;
             // 
-            // timerMesssageHold
+            // timerMessageHold
             // 
-            this.timerMesssageHold.Interval = 5000;
-            this.timerMesssageHold.Tick += new System.EventHandler(this.timerMesssageHold_Tick);
+            this.timerMessageHold.Interval = 5000;
+            this.timerMessageHold.Tick += new System.EventHandler(this.timerMessageHold_Tick);
             // 
             // timerSearchPeriod
             // 

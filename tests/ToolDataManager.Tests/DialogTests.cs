@@ -109,7 +109,7 @@ namespace ToolDataManager.Tests
                 ToolStripMenuItem preference = Ui.Get<ToolStripMenuItem>(form, "tmItemPreference");
                 Ui.WhenOpen<EnvForm>(f =>
                 {
-                    Ui.Get<RadioButton>(f, "rbtnSearchManul").Checked = true;
+                    Ui.Get<RadioButton>(f, "rbtnSearchManual").Checked = true;
                     Ui.Click(f, "btnEnvOK");
                 });
                 preference.PerformClick();
