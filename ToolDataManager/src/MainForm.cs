@@ -692,7 +692,7 @@ namespace ToolDataManager
             {
                 if (maxPairingDevice < usedMacList.Count)
                 {
-                    ReleaseDeviceLast();
+                    ReleaseDeviceOldest();
                 }
             }
 
@@ -1698,7 +1698,7 @@ namespace ToolDataManager
             }
         }
         /* delete paird device */
-        private async void ReleaseDeviceLast()
+        private async void ReleaseDeviceOldest()
         {
             if (usedMacList.Count > 0)
             {
