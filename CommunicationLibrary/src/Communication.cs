@@ -15,7 +15,7 @@ namespace CommunicationLibrary
         public Communication()
         {
             try { client = new BluetoothClient(); }
-            catch(Exception e)
+            catch(Exception)
             {
                 // Leaves client null when no Bluetooth stack is available; SearchDevice then
                 // throws on use.
@@ -54,7 +54,7 @@ namespace CommunicationLibrary
             foreach (BluetoothDeviceInfo d in devices)
             {
                 // Connected reflects state at discovery time only.
-                result.Add(new DeviceUnit(d.DeviceName.ToString(), d.DeviceAddress.ToString(), d.Connected));
+                result.Add(new DeviceUnit(d.DeviceName, d.DeviceAddress.ToString(), d.Connected));
             }
             return result;
         }
@@ -78,7 +78,7 @@ namespace CommunicationLibrary
                 peerStream = client.GetStream();
                 return true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 // Any connect failure, such as the device being out of range or the service being
                 // absent, returns false; the stream of an earlier connection, closed above, is

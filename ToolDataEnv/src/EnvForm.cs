@@ -265,7 +265,7 @@ namespace ToolDataEnv
             {
                 // GetFullPath is used only as a syntax check and the result is discarded. The
                 // folder is not required to exist.
-                string fullpath = System.IO.Path.GetFullPath(tbLogPath.Text);
+                System.IO.Path.GetFullPath(tbLogPath.Text);
                 errorProvider1.SetError(tbLogPath, "");
                 tbLogPath.BackColor = System.Drawing.Color.White;
             }

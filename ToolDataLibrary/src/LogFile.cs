@@ -138,7 +138,6 @@ namespace ToolDataLibrary
         public static bool IsSysLogFileNameOk()
         {
             bool result = false;
-            StringBuilder info = new StringBuilder();
 
             try
             {

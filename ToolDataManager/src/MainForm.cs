@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.Threading.Tasks;
-using System.Diagnostics;
 using System.Threading;
 using System.Linq;
 
@@ -413,10 +412,10 @@ namespace ToolDataManager
             int i = 0;
             foreach (DeviceUnit deviceUnit in deviceUnitList)
             {   /* search filter */
-                if (!enableFilter || deviceNameFilter.IsMatch(deviceUnit.DeviceName.ToString()))
+                if (!enableFilter || deviceNameFilter.IsMatch(deviceUnit.DeviceName))
                 {
                     dgvDeviceList.Rows.Add();
-                    dgvDeviceList.Rows[i].Cells[0].Value = deviceUnit.DeviceName.ToString();
+                    dgvDeviceList.Rows[i].Cells[0].Value = deviceUnit.DeviceName;
                     dgvDeviceList.Rows[i].Cells[1].Value = deviceUnit.MacAddress;
                     dgvDeviceList.Rows[i].Cells[2].Value = deviceUnit.Status ? "Connected" : "Disconnected";
                     macAddressList.Add(deviceUnit.MacAddress);
@@ -748,9 +747,7 @@ namespace ToolDataManager
                         // unknown code makes First throw, which lands in the catch and
                         // disconnects.
                         var vkp = buzzerTimeList.First(x => x.Value == si.SubstringByTextElements(4, data.Digit));
-                        var value_ = vkp.Key;
-
-                        dgvData.Rows[data.Index].Cells[1].Value = value_;
+                        dgvData.Rows[data.Index].Cells[1].Value = vkp.Key;
                     }
                     else if (data.Item == COUNTER_VALUE)
                     {
@@ -874,8 +871,6 @@ namespace ToolDataManager
 
 
             StartProgressBar(ProgressBarStyle.Continuous);
-            Stopwatch sw = new Stopwatch();
-            sw.Start();
 
             int writeDataCounter = 0;
 
@@ -958,7 +953,6 @@ namespace ToolDataManager
                 LogFile.SysLogWrite("Cannot write.", LogFile.LogType.Err);
             }
 
-            sw.Stop();
             StopProgressBar();
         }
 
@@ -974,8 +968,6 @@ namespace ToolDataManager
              *   writeCommand('r',1,"09170435")
              *   writeCommand('l',1,"09170435")
              */
-            Stopwatch sw = new Stopwatch();
-            sw.Start();
             bool ack;
             try
             {
@@ -990,7 +982,6 @@ namespace ToolDataManager
                 DisconnectDevice();
                 return false;
             }
-            sw.Stop();
 
             return ack;
         }
@@ -1614,8 +1605,6 @@ namespace ToolDataManager
 
         private void dgvData_RowValidated(object sender, DataGridViewCellEventArgs e)
         {
-            DataGridView senderGrid = (DataGridView)sender;
-
         }
 
         /// <summary>
